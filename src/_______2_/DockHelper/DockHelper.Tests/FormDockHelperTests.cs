@@ -91,5 +91,41 @@ namespace DockHelper.Tests
 			Assert.Equal(area.Right, docked.Right);
 			Assert.Equal(area.Bottom, docked.Bottom);
 		}
+
+		[Fact]
+		public void KeepsAspectRatioWithinMaxSize()
+		{
+			docked.ClientSize = new Size(320, 180);
+			var helper = new FormDockHelper(docked, parent, FormDockHelper.DockLocation.TopRight);
+			docked.ClientSize = new Size(400, 180);
+			helper.UpdateMaxSize(new Size(640, 480));
+			Assert.Equal(new Size(400, 225), docked.ClientSize);
+
+			docked.ClientSize = new Size(300, 300);
+			helper.UpdateAspectRatio();
+			docked.ClientSize = new Size(1000, 300);
+			helper.UpdateMaxSize(new Size(640, 400));
+			Assert.Equal(new Size(400, 400), docked.ClientSize);
+
+			helper.SetKeepAspectRatio(false);
+			docked.ClientSize = new Size(400, 300);
+			helper.UpdateMaxSize(new Size(500, 500));
+			Assert.Equal(new Size(400, 300), docked.ClientSize);
+		}
+
+		[Fact]
+		public void ResizeToFitScreenShowsDockedFormFully()
+		{
+			var area = Screen.FromControl(parent).WorkingArea;
+			parent.Location = new Point(area.Right - 700, area.Top + 100);
+			parent.Width = 408;
+			docked.ClientSize = new Size(400, 300);
+			var helper = new FormDockHelper(docked, parent, FormDockHelper.DockLocation.TopRight);
+			int width = docked.Width;
+			helper.ResizeToFitScreen();
+			Assert.True(area.Contains(docked.Bounds));
+			Assert.True(docked.Width < width);
+			Assert.InRange(docked.ClientSize.Width * 3 - docked.ClientSize.Height * 4, -8, 8);
+		}
 	}
 }

@@ -99,7 +99,7 @@ namespace DockHelper
 						size.Width = maxWidth;
 						size.Height = (int)(maxWidth / aspectRatio);
 					}
-					else
+					if (size.Height > maxHeight)
 					{
 						size.Width = (int)(maxHeight * aspectRatio);
 						size.Height = maxHeight;

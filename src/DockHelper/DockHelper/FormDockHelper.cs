@@ -15,7 +15,7 @@ namespace DockHelper
 		Form parentForm;
 		DockLocation lastLocation;
 		bool isDockPossible;
-		Point mouseOffset;
+		Point dockOffset;
 		double aspectRatio;
 		bool keepAspect;
 		int maxWidth;
@@ -23,25 +23,25 @@ namespace DockHelper
 		bool fillToRight = false;
 
 
-		public FormDockHelper(Form mainForm, Form parentForm, DockLocation location, bool keepAspect=true)
+		public FormDockHelper(Form dockedForm, Form parentForm, DockLocation location, bool keepAspect=true)
 		{
-			this.dockedForm = mainForm;
+			this.dockedForm = dockedForm;
 			this.parentForm = null;
 			this.lastLocation = location;
 			this.isDockPossible = false;
 			this.keepAspect = keepAspect;
-			this.mouseOffset = new Point(0, 0);
+			this.dockOffset = new Point(0, 0);
 			this.fillToRight = false;
 			maxWidth = 0;
 			maxHeight = 0;
-			aspectRatio = (double)mainForm.ClientSize.Width / (double)mainForm.ClientSize.Height;
+			aspectRatio = (double)dockedForm.ClientSize.Width / (double)dockedForm.ClientSize.Height;
 
 
 			SwitchParentForm(parentForm);
-			mainForm.LocationChanged += DockedForm_LocationChanged;
-			mainForm.SizeChanged += DockedForm_SizeChanged;
-			mainForm.ResizeEnd += DockedForm_ResizeEnd;
-			mainForm.Shown += MainForm_Shown;
+			dockedForm.LocationChanged += DockedForm_LocationChanged;
+			dockedForm.SizeChanged += DockedForm_SizeChanged;
+			dockedForm.ResizeEnd += DockedForm_ResizeEnd;
+			dockedForm.Shown += DockedForm_Shown;
 		}
 
 
@@ -79,7 +79,7 @@ namespace DockHelper
 			UpdateSize(maxWidth, maxHeight);
 		}
 
-        private void MainForm_Shown(object sender, EventArgs e)
+        private void DockedForm_Shown(object sender, EventArgs e)
         {
             DockedForm_LocationChanged(sender, e);
         }
@@ -114,7 +114,7 @@ namespace DockHelper
 		}
 
 		/// <summary>
-		/// Called when mainForm moves to determine if user still wants to dock window
+		/// Called when dockedForm moves to determine if user still wants to dock window
 		/// </summary>
 		private void DockedForm_LocationChanged(object sender, EventArgs e)
 		{
@@ -135,11 +135,11 @@ namespace DockHelper
 
 		public void SetDockOffset(Point offset)
 		{
-			mouseOffset = offset;
+			dockOffset = offset;
 			UpdateLocation();
 		}
 
-		private Point CalculateDockLocation(Form parent, Point mouseOffset)
+		private Point CalculateDockLocation(Form parent, Point dockOffset)
 		{
 			Point newPos = new Point(0, 0);
 			if (parent == null) return newPos;
@@ -147,16 +147,16 @@ namespace DockHelper
 			switch (lastLocation)
 			{
 				case DockLocation.TopLeft:
-					newPos = new Point(parent.Location.X + mouseOffset.X, parent.Location.Y + mouseOffset.Y);
+					newPos = new Point(parent.Location.X + dockOffset.X, parent.Location.Y + dockOffset.Y);
 					break;
 				case DockLocation.TopRight:
-					newPos = new Point(parent.Location.X + parent.Size.Width + mouseOffset.X, parent.Location.Y + mouseOffset.Y);
+					newPos = new Point(parent.Location.X + parent.Size.Width + dockOffset.X, parent.Location.Y + dockOffset.Y);
 					break;
 				case DockLocation.BottomLeft:
-					newPos = new Point(parent.Location.X + mouseOffset.X, parent.Location.Y + parent.Size.Height + mouseOffset.Y);
+					newPos = new Point(parent.Location.X + dockOffset.X, parent.Location.Y + parent.Size.Height + dockOffset.Y);
 					break;
 				case DockLocation.BottomRight:
-					newPos = new Point(parent.Location.X + parent.Size.Width + mouseOffset.X, parent.Location.Y + parent.Size.Height + mouseOffset.Y);
+					newPos = new Point(parent.Location.X + parent.Size.Width + dockOffset.X, parent.Location.Y + parent.Size.Height + dockOffset.Y);
 					break;
 			}
 
@@ -168,7 +168,7 @@ namespace DockHelper
 		/// </summary>
 		private Point CalculateDockLocation()
 		{
-			return CalculateDockLocation(parentForm, mouseOffset);
+			return CalculateDockLocation(parentForm, dockOffset);
 		}
 
 		private void ParentForm_Move(object sender, EventArgs e)

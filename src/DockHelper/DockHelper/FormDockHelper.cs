@@ -231,7 +231,7 @@ namespace DockHelper
 			var size = new Size(width, height);
 			if (dockedForm.Size != size)
 			{
-				dockedForm.Size = new Size(width, height);
+				dockedForm.Size = size;
 				UpdateSize(width, height);
 			}
 		}
